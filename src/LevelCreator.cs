@@ -797,7 +797,7 @@ public class LevelCreator : MonoBehaviour
 			break;
 		}
 
-		return new MapLevel (tankIds, fragments);
+		return new MapLevel (fragments, tankIds);
 	}
 }
 
