@@ -327,6 +327,10 @@ public class Host
       image(campaign.buttons[i], "Mask", "lock");
     }
     state.selectType = add<SelectType>(canvas, "SelectType").gameObject;
+    foreach (string key in new[] { "TANK", "AT-SPG", "SPG" })
+    {
+      add<Text>(state.selectType, key).gameObject.AddComponent<GUILocalize>().KEY = key;
+    }
 
     SelectLevel level = add<SelectLevel>(canvas, "SelectLevel");
     state.selectLevel = level.gameObject;
