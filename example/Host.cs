@@ -463,6 +463,10 @@ public class Host
   /// </summary>
   static void maps ()
   {
+    // The box's crash effect goes once its particles are done.
+    GameObject crash = prefab("Prefabs/Battle/BoxCrash", "BoxCrash");
+    crash.AddComponent<ParticleSystem>();
+    crash.AddComponent<BoxCrash>();
     GameObject start = prefab("Maps/MapStart", "MapStart");
     node(start, "TankRespPoint", 0, 1);
     node(start, "EndPoint", 0, 10);
@@ -482,7 +486,7 @@ public class Host
         }
         else
         {
-          thing.AddComponent<Box>().CRASHED = Resources.Load<GameObject>("Prefabs/Battle/BoxCrash");
+          thing.AddComponent<Box>().CRASHED = crash;
         }
       }
     }

@@ -276,6 +276,9 @@ public class JobTests : Play
     run("place player 207");
     shoot("Box");
     Assert.Null(GameObject.Find("Box"));
+    Assert.NotNull(GameObject.Find("BoxCrash(Clone)"));
+    run("frames 60");
+    Assert.Null(GameObject.Find("BoxCrash(Clone)"));
     Assert.False(enemy);
   }
 

@@ -36,7 +36,7 @@ public class RuleTests : Play
   }
 
   [Fact]
-  public void UpgradesAddTwentyPercentOrTenFlat_EnemiesGetHpRate_DamageIsCappedAtHp()
+  public void upgradesAddTwentyPercentOrTenFlatEnemiesGetHpRateDamageIsCappedAtHp ()
   {
     Tank t = germanTanks.tanks[0];
     t.hp = 2; t.damage = 1; t.rof = 3; t.armor = 2; t.penetration = 1;
@@ -55,7 +55,7 @@ public class RuleTests : Play
   }
 
   [Fact]
-  public void LevelProgressIsClampedBetweenStartAndEnd()
+  public void levelProgressIsClampedBetweenStartAndEnd ()
   {
     battle();
     run("place player -10", "frames 1");
@@ -73,7 +73,7 @@ public class RuleTests : Play
   [InlineData(false, false, false, 0)]
   [InlineData(false, false, true, 50)]
   [InlineData(false, true, false, 101)]
-  public void PayoutBonusIsDoubleForPremiumHalfWhenOnline_ScoreIsAThird(bool won, bool premium, bool online, int bonus)
+  public void payoutBonusIsDoubleForPremiumHalfWhenOnlineScoreIsAThird (bool won, bool premium, bool online, int bonus)
   {
     Game.isPremium = premium;
     battle();
@@ -87,7 +87,7 @@ public class RuleTests : Play
   }
 
   [Fact]
-  public void StarsForTimeAndHealthAreKeptOnceEarned_FirstWinOpensTheNextLevelOnce()
+  public void starsForTimeAndHealthAreKeptOnceEarnedFirstWinOpensTheNextLevelOnce ()
   {
     battle();
     bc.time = 61;
@@ -133,7 +133,7 @@ public class RuleTests : Play
   }
 
   [Fact]
-  public void ShellsHitOnlyInRange_EnemyShellsPassThroughEnemies()
+  public void shellsHitOnlyInRangeEnemyShellsPassThroughEnemies ()
   {
     battle();
     run("send Canvas onFire", "frames 1", "collide Shell enemy1 50");
@@ -153,7 +153,7 @@ public class RuleTests : Play
   [Theory]
   [InlineData(0, false)]
   [InlineData(12, true)]
-  public void ArmorAbovePenetrationByTheRollRicochets(int armorGrade, bool ricochet)
+  public void armorAbovePenetrationByTheRollRicochets (int armorGrade, bool ricochet)
   {
     germanTanks.tanks[0].armor = armorGrade;
     battle();
@@ -169,7 +169,7 @@ public class RuleTests : Play
   }
 
   [Fact]
-  public void RammingDamageComesFromMassesAndSpeed_EnemiesSpareEachOther_RammedEnemiesPay()
+  public void rammingDamageComesFromMassesAndSpeedEnemiesSpareEachOtherRammedEnemiesPay ()
   {
     battle();
     creator.enemyTanks[0].GetComponent<Rigidbody>().mass = 5000;
@@ -188,7 +188,7 @@ public class RuleTests : Play
   }
 
   [Fact]
-  public void CampaignsOpenInOrderAt135And270Stars()
+  public void campaignsOpenInOrderAt135And270Stars ()
   {
     Game.stars = 134;
     run("send Canvas onStartScreenTap");
@@ -210,7 +210,7 @@ public class RuleTests : Play
   }
 
   [Fact]
-  public void PiecesChainAtEndPoints_GermanyTankLevel1HasOneEnemyOnTheFirstPoint()
+  public void piecesChainAtEndPointsGermanyTankLevel1HasOneEnemyOnTheFirstPoint ()
   {
     battle();
     List<GameObject> maps = (List<GameObject>)typeof(LevelCreator).GetField("maps", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(creator);
@@ -230,7 +230,7 @@ public class RuleTests : Play
   }
 
   [Fact]
-  public void EnemiesBeyondTheSpawnPointsAreDropped()
+  public void enemiesBeyondTheSpawnPointsAreDropped ()
   {
     Resources.Load<GameObject>("Maps/Map44").transform.Find("TankPoint").name = "Rock";
     battle(4);
@@ -239,7 +239,7 @@ public class RuleTests : Play
   }
 
   [Fact]
-  public void SavedProgressComesBackInANewGame()
+  public void savedProgressComesBackInANewGame ()
   {
     Game g = Game.instance;
     g.createCampaign(2);
@@ -270,7 +270,7 @@ public class RuleTests : Play
   }
 
   [Fact]
-  public void BrokenSaveStartsANewGame()
+  public void brokenSaveStartsANewGame ()
   {
     Game.instance.createCampaign(2);
     Game.isPremium = true;
@@ -285,7 +285,7 @@ public class RuleTests : Play
   }
 
   [Fact]
-  public void LocalizationSplitKeepsQuotedCommas()
+  public void localizationSplitKeepsQuotedCommas ()
   {
     Assert.Equal("Keep %1% of health, or more", Localization.instance.Get("task3"));
     Assert.Equal("Reach the finish", Localization.instance.Get("task1"));
@@ -299,7 +299,7 @@ public class RuleTests : Play
 public class CipherTests
 {
   [Fact]
-  public void B64XAndDesRoundTrip_WrongPasswordFails()
+  public void b64XAndDesRoundTripWrongPasswordFails ()
   {
     string text = "{\"cash\":1500,\"name\":\"Blitzkeil ü\"}";
     Assert.NotEqual(text, B64X.Encode(text));
