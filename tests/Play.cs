@@ -22,6 +22,7 @@ public abstract class Play
     Application.internetReachability = NetworkReachability.NotReachable;
     UnityAds.finishes = true;
     Billing.paid = false;
+    Random.InitState(1);
     Host.setup();
   }
 
