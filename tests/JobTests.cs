@@ -370,12 +370,9 @@ public class JobTests : Play
     Assert.True(click.isPlaying);
     Assert.Contains("open URL: market://", shown);
     Assert.Null(find("DialogRate"));
-    GameObject title = new GameObject("Title");
-    title.AddComponent<Text>();
-    title.AddComponent<GUILocalize>().KEY = "task1";
-    run("frames 1");
-    Assert.Equal("Reach the finish", title.GetComponent<Text>().text);
-    run("send Germany onGermany", "send SelectType onTank", "send Level1 onClick", "send SelectTank onBattle", "frames 1");
+    run("send Germany onGermany", "frames 1");
+    Assert.Equal("Tank destroyer", text("AT-SPG"));
+    run("send SelectType onTank", "send Level1 onClick", "send SelectTank onBattle", "frames 1");
     Assert.Contains(GUI.labels, l => l.EndsWith(" fps)"));
   }
 }
