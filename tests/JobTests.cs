@@ -41,17 +41,6 @@ public class JobTests : Play
     return get<LevelCreator>("Canvas").enemyTanks[0].GetComponent<EnemyTank>();
   }
 
-  static void toHangar ()
-  {
-    run("send Canvas onStartScreenTap", "send Germany onGermany", "send SelectType onTank", "send Level1 onClick");
-  }
-
-  static void toBattle ()
-  {
-    toHangar();
-    run("send SelectTank onBattle", "frames 1", "send DialogStart onOk");
-  }
-
   // After a reload the player fires and the shell meets the target.
   static void shoot (string target)
   {

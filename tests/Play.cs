@@ -27,6 +27,29 @@ public abstract class Play
   }
 
   /// <summary>
+  /// From the start screen to the hangar of the first German class's level 1.
+  /// </summary>
+  protected static void toHangar ()
+  {
+    run("send Canvas onStartScreenTap", "send Germany onGermany", "send SelectType onTank", "send Level1 onClick");
+  }
+
+  /// <summary>
+  /// From the hangar into that level's battle, past its goals dialog.
+  /// </summary>
+  protected static void startLevel (int level = 1)
+  {
+    Game.currentLevel = level;
+    run("send SelectTank onBattle", "frames 1", "send DialogStart onOk");
+  }
+
+  protected static void toBattle (int level = 1)
+  {
+    toHangar();
+    startLevel(level);
+  }
+
+  /// <summary>
   /// Runs the commands and gives what they printed; a command that failed fails the test.
   /// </summary>
   protected static string run (params string[] lines)

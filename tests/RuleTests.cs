@@ -16,18 +16,10 @@ public class RuleTests : Play
   static BattleTank enemy => creator.enemyTanks[0].GetComponent<EnemyTank>().battleTank;
   static TankTypeCampaign germanTanks => Game.instance.campaigns[0].tankTypeCampaigns[0];
 
-  static void battle (int level = 1)
-  {
-    run("send Canvas onStartScreenTap", "send Germany onGermany", "send SelectType onTank", "send Level1 onClick");
-    Game.currentLevel = level;
-    run("send SelectTank onBattle", "frames 1", "send DialogStart onOk");
-  }
-
   static void again (int level = 1)
   {
     run("send Level1 onClick");
-    Game.currentLevel = level;
-    run("send SelectTank onBattle", "frames 1", "send DialogStart onOk");
+    startLevel(level);
   }
 
   static Level level (TankTypeCampaign tc, int id, int g1 = 0, int g2 = 0, int g3 = 0)
@@ -40,7 +32,7 @@ public class RuleTests : Play
   {
     Tank t = germanTanks.tanks[0];
     t.hp = 2; t.damage = 1; t.rof = 3; t.armor = 2; t.penetration = 1;
-    battle();
+    toBattle();
     Assert.True(player.isPlayerTank);
     Assert.Equal(new[] { 280, 280, 48, 32, 45, 50 }, new[] { player.hp, player.maxHp, player.damage, player.rof, player.armor, player.penetration });
     Assert.False(enemy.isPlayerTank);
@@ -57,7 +49,7 @@ public class RuleTests : Play
   [Fact]
   public void levelProgressIsClampedBetweenStartAndEnd ()
   {
-    battle();
+    toBattle();
     run("place player -10", "frames 1");
     Assert.Equal(0f, bc.levelProgress.value);
     run("place player 141", "frames 1");
@@ -76,7 +68,7 @@ public class RuleTests : Play
   public void payoutBonusIsDoubleForPremiumHalfWhenOnlineScoreIsAThird (bool won, bool premium, bool online, int bonus)
   {
     Game.isPremium = premium;
-    battle();
+    toBattle();
     run("network " + (online ? "on" : "off"));
     player.cash = 101;
     run(won ? "trigger player END_LEVEL_POINT" : "send player onDeath");
@@ -89,7 +81,7 @@ public class RuleTests : Play
   [Fact]
   public void starsForTimeAndHealthAreKeptOnceEarnedFirstWinOpensTheNextLevelOnce ()
   {
-    battle();
+    toBattle();
     bc.time = 61;
     player.applyDamage(150);
     run("trigger player END_LEVEL_POINT");
@@ -135,7 +127,7 @@ public class RuleTests : Play
   [Fact]
   public void shellsHitOnlyInRangeEnemyShellsPassThroughEnemies ()
   {
-    battle();
+    toBattle();
     run("send Canvas onFire", "frames 1", "collide Shell enemy1 50");
     Assert.Equal(100, enemy.hp);
     Assert.Equal(0, player.cash);
@@ -156,7 +148,7 @@ public class RuleTests : Play
   public void armorAbovePenetrationByTheRollRicochets (int armorGrade, bool ricochet)
   {
     germanTanks.tanks[0].armor = armorGrade;
-    battle();
+    toBattle();
     run("place player 60", "frames 2", "collide Shell player 50");
     if (ricochet)
     {
@@ -171,7 +163,7 @@ public class RuleTests : Play
   [Fact]
   public void rammingDamageComesFromMassesAndSpeedEnemiesSpareEachOtherRammedEnemiesPay ()
   {
-    battle();
+    toBattle();
     creator.enemyTanks[0].GetComponent<Rigidbody>().mass = 5000;
     run("collide player enemy1 1.3", "collide enemy1 enemy1 20");
     Assert.Equal(200, player.hp);
@@ -212,7 +204,7 @@ public class RuleTests : Play
   [Fact]
   public void piecesChainAtEndPointsGermanyTankLevel1HasOneEnemyOnTheFirstPoint ()
   {
-    battle();
+    toBattle();
     List<GameObject> maps = (List<GameObject>)typeof(LevelCreator).GetField("maps", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(creator);
     Assert.Equal(new[] { "MapStart", "Map43", "Map43", "Map43", "Map50", "MapFinish" }, maps.Select(m => m.name));
     Assert.Equal(0f, maps[0].transform.position.z);
@@ -233,7 +225,7 @@ public class RuleTests : Play
   public void enemiesBeyondTheSpawnPointsAreDropped ()
   {
     Resources.Load<GameObject>("Maps/Map44").transform.Find("TankPoint").name = "Rock";
-    battle(4);
+    toBattle(4);
     Assert.Equal(new[] { 2, 4, 3 }, creator.enemyTanks.Select(e => e.GetComponent<EnemyTank>().battleTank.infoTank.id));
     Assert.Equal(new[] { 125f, 275f, 325f }, creator.enemyTanks.Select(e => e.transform.position.z));
   }
