@@ -225,7 +225,13 @@ public class JobTests : Play
   {
     toBattle();
     TankController tank = player().GetComponent<TankController>();
-    run("send Canvas onRight", "send Canvas onRightStop", "send Canvas onUp", "frames 10", "send Canvas onUpStop");
+    WheelCollider[] wheels = tank.transform.Cast<Transform>().Select(t => t.GetComponent<WheelCollider>()).Where(w => w != null).ToArray();
+    Assert.Equal(2, wheels.Length);
+    run("send Canvas onRight", "frames 1");
+    Assert.All(wheels, w => Assert.Equal((900f, 0f), (w.motorTorque, w.brakeTorque)));
+    run("send Canvas onRightStop", "frames 1");
+    Assert.All(wheels, w => Assert.Equal((0f, 300f), (w.motorTorque, w.brakeTorque)));
+    run("send Canvas onUp", "frames 10", "send Canvas onUpStop");
     Assert.True(tank.gun.localRotation.x < 0);
     run("send Canvas onDown", "frames 20");
     Assert.True(tank.gun.localRotation.x > 0);

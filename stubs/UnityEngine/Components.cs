@@ -38,14 +38,17 @@ namespace UnityEngine {
     public Vector3 point;
   }
 
-  // Keeps what is set; never on the ground.
+  // Keeps what is set; stands on flat ground, which it touches its radius below the wheel.
   public class WheelCollider : Collider {
     public float mass, radius, wheelDampingRate, suspensionDistance, forceAppPointDistance, motorTorque, brakeTorque;
     public JointSpring suspensionSpring;
     public WheelFrictionCurve forwardFriction;
-    public bool isGrounded => false;
+    public bool isGrounded => true;
     public float rpm => 0;
-    public bool GetGroundHit(out WheelHit hit) { hit = default; return false; }
+    public bool GetGroundHit(out WheelHit hit) {
+      hit = new WheelHit { point = transform.position - Vector3.up * radius };
+      return true;
+    }
   }
 
   // Made by the host for a contact.
