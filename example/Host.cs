@@ -75,12 +75,21 @@ public class Host
         case "collide":
           GameObject x = find(a[1]), y = find(a[2]);
           float speed = number(a[3]);
+          if (off(x, a[1], output) || off(y, a[2], output))
+          {
+            return;
+          }
           x.SendMessage("OnCollisionEnter", new Collision(y, new Vector3(0, 0, speed)));
           y.SendMessage("OnCollisionEnter", new Collision(x, new Vector3(0, 0, -speed)));
           Engine.endEvent();
           break;
         case "trigger":
-          find(a[1]).SendMessage("OnTriggerEnter", find(a[2]).GetComponent<Collider>());
+          GameObject enters = find(a[1]), zone = find(a[2]);
+          if (off(enters, a[1], output) || off(zone, a[2], output))
+          {
+            return;
+          }
+          enters.SendMessage("OnTriggerEnter", zone.GetComponent<Collider>());
           Engine.endEvent();
           break;
         case "place":
@@ -158,20 +167,37 @@ public class Host
   }
 
   /// <summary>
+  /// The engine delivers no contact and no trigger for a collider that is off: refused, with a line.
+  /// </summary>
+  static bool off (GameObject go, string name, TextWriter output)
+  {
+    Collider collider = go.GetComponent<Collider>();
+    if (collider && !collider.enabled)
+    {
+      output.WriteLine("refused: " + name + "'s collider is off");
+      return true;
+    }
+    return false;
+  }
+
+  /// <summary>
   /// "player", "enemyN" (1-based), or the last active object in scene order with that name (a
-  /// copy's "(Clone)" may be left out).
+  /// copy's "(Clone)" may be left out); one that is gone is not found.
   /// </summary>
   static GameObject find (string name)
   {
+    GameObject found = null;
     if (name == "player" || name.StartsWith("enemy"))
     {
       LevelCreator creator = GameObject.Find("Canvas").GetComponent<LevelCreator>();
-      return name == "player" ? creator.playerTank : creator.enemyTanks[int.Parse(name.Substring(5)) - 1];
+      found = name == "player" ? creator.playerTank : creator.enemyTanks[int.Parse(name.Substring(5)) - 1];
     }
-    GameObject found = null;
-    foreach (GameObject root in Engine.roots())
+    else
     {
-      found = newest(root.transform, name, found);
+      foreach (GameObject root in Engine.roots())
+      {
+        found = newest(root.transform, name, found);
+      }
     }
     if (!found)
     {

@@ -323,6 +323,9 @@ public class JobTests : Play
     Assert.Equal(40, Game.CurrentTankTypeCampaign.cash);
     Assert.True(PlayerPrefs.HasKey("progress"));
     Assert.False(get<BattleController>("Canvas").isActive);
+    Assert.Contains("refused: player's collider is off", run("collide player enemy1 20", "trigger player END_LEVEL_POINT"));
+    Assert.Equal(40, Game.CurrentTankTypeCampaign.cash);
+    Assert.Null(GameObject.Find("DialogLevelCompleate"));
     run("send DialogTankCrashed onRestart", "frames 1");
     Assert.False(player().battleTank.isDead);
     run("collide player enemy1 100", "send DialogTankCrashed onHangar", "frames 1");
