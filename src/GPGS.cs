@@ -150,36 +150,44 @@ public class GPGS : MonoBehaviour
               Debug.Log("Error " + ACHIEVEMENT_DESTROY_5000);
             }
           });
-          
-          achievement = (Social.Active as PlayGamesPlatform).GetAchievement(ACHIEVEMENT_DESTROY_50000);
-          if (!achievement.IsUnlocked)
-          {
-            PlayGamesPlatform.Instance.IncrementAchievement(ACHIEVEMENT_DESTROY_50000, diffSteps, success => {
-              if (success)
-              {
-                Debug.Log("Success " + ACHIEVEMENT_DESTROY_50000);
-              }
-              else
-              {
-                Debug.Log("Error " + ACHIEVEMENT_DESTROY_50000);
-              }
-            });
-            
-            achievement = (Social.Active as PlayGamesPlatform).GetAchievement(ACHIEVEMENT_DESTROY_500000);
-            if (!achievement.IsUnlocked)
+        }
+      }
+      
+      achievement = (Social.Active as PlayGamesPlatform).GetAchievement(ACHIEVEMENT_DESTROY_50000);
+      if (!achievement.IsUnlocked)
+      {
+        int diffSteps = Game.killedTanks - achievement.CurrentSteps;
+        if (diffSteps > 0)
+        {
+          PlayGamesPlatform.Instance.IncrementAchievement(ACHIEVEMENT_DESTROY_50000, diffSteps, success => {
+            if (success)
             {
-              PlayGamesPlatform.Instance.IncrementAchievement(ACHIEVEMENT_DESTROY_500000, diffSteps, success => {
-                if (success)
-                {
-                  Debug.Log("Success " + ACHIEVEMENT_DESTROY_500000);
-                }
-                else
-                {
-                  Debug.Log("Error " + ACHIEVEMENT_DESTROY_500000);
-                }
-              });
+              Debug.Log("Success " + ACHIEVEMENT_DESTROY_50000);
             }
-          }
+            else
+            {
+              Debug.Log("Error " + ACHIEVEMENT_DESTROY_50000);
+            }
+          });
+        }
+      }
+      
+      achievement = (Social.Active as PlayGamesPlatform).GetAchievement(ACHIEVEMENT_DESTROY_500000);
+      if (!achievement.IsUnlocked)
+      {
+        int diffSteps = Game.killedTanks - achievement.CurrentSteps;
+        if (diffSteps > 0)
+        {
+          PlayGamesPlatform.Instance.IncrementAchievement(ACHIEVEMENT_DESTROY_500000, diffSteps, success => {
+            if (success)
+            {
+              Debug.Log("Success " + ACHIEVEMENT_DESTROY_500000);
+            }
+            else
+            {
+              Debug.Log("Error " + ACHIEVEMENT_DESTROY_500000);
+            }
+          });
         }
       }
       

@@ -113,9 +113,6 @@ public class PlayerTank : MonoBehaviour
                 reloading.reload(60 / battleTank.rof);
             }
 
-            // The sound thresholds here are below 80 and below 105, but the muzzle effect below
-            // uses above 105 and above 80. An exact caliber of 80 or 105 therefore plays one size
-            // of sound with another size of effect.
             if(battleTank.infoTank.caliber < 80) {
                 audioSource.clip = SCAL_AUDIO;
             } else if (battleTank.infoTank.caliber < 105) {
@@ -141,10 +138,10 @@ public class PlayerTank : MonoBehaviour
             force = tankController.gun.transform.up * rigidB.mass * 2;
             rigidB.AddForce(force, ForceMode.Impulse);
 
-            if(battleTank.infoTank.caliber > 105) {
+            if(battleTank.infoTank.caliber >= 105) {
                 GameObject bcal = (GameObject)Instantiate(BCAL);
                 bcal.transform.position = tankController.gunPoint.position;
-            } else if(battleTank.infoTank.caliber > 80) {
+            } else if(battleTank.infoTank.caliber >= 80) {
                 GameObject mcal = (GameObject)Instantiate(MCAL);
                 mcal.transform.position = tankController.gunPoint.position;
             } else {

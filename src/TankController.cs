@@ -169,16 +169,15 @@ public class TankController : MonoBehaviour
         }
         if (this.gunMoveDirection > 0)
         {
-            // localRotation.x is a quaternion component compared with an angle turned into
-            // radians; both limits depend on that comparison.
-            if (gun.localRotation.x > (maxAngle / 180) * Mathf.PI)
+            // The gun's x angle and both limits are in degrees, compared the short way round.
+            if (Mathf.DeltaAngle(maxAngle, gun.localEulerAngles.x) > 0)
             {
                 gun.Rotate(new Vector3(-10 * Time.deltaTime, 0, 0));
             }
         }
         else if (this.gunMoveDirection < 0)
         {
-            if (gun.localRotation.x < (minAngle / 180) * Mathf.PI)
+            if (Mathf.DeltaAngle(minAngle, gun.localEulerAngles.x) < 0)
             {                
                 gun.Rotate(new Vector3(10 * Time.deltaTime, 0, 0));
             }
@@ -245,9 +244,7 @@ public class TankController : MonoBehaviour
 
     private void updateWheels(float accel)
     {
-        // This uses fixedDeltaTime even though it is called from Update, so the visual spin does
-        // not follow the real frame time.
-        float dt = Time.fixedDeltaTime;
+        float dt = Time.deltaTime;
         float smoothRotatePerMinute = CalculateSmoothRpm(wheelDatas);
         foreach (WheelData wd in wheelDatas)
         {
@@ -261,9 +258,9 @@ public class TankController : MonoBehaviour
             calculateMotorForce(wd.col, accel);
         }
 
+        trackTextureOffset = Mathf.Repeat(trackTextureOffset + dt * smoothRotatePerMinute * trackTextureSpeed / 60.0f, 1f);
         foreach (Transform track in tracks)
         {            
-            trackTextureOffset = Mathf.Repeat(trackTextureOffset + dt * smoothRotatePerMinute * trackTextureSpeed / 60.0f, 1f);
             track.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(0, -trackTextureOffset));
         }
         for (int i = 0; i < neutralWheels.Count; i++)

@@ -231,10 +231,10 @@ public class JobTests : Play
     Assert.All(wheels, w => Assert.Equal((900f, 0f), (w.motorTorque, w.brakeTorque)));
     run("send Canvas onRightStop", "frames 1");
     Assert.All(wheels, w => Assert.Equal((0f, 300f), (w.motorTorque, w.brakeTorque)));
-    run("send Canvas onUp", "frames 10", "send Canvas onUpStop");
-    Assert.True(tank.gun.localRotation.x < 0);
-    run("send Canvas onDown", "frames 20");
-    Assert.True(tank.gun.localRotation.x > 0);
+    run("send Canvas onUp", "frames 100", "send Canvas onUpStop");
+    Assert.InRange(Mathf.DeltaAngle(0, tank.gun.localEulerAngles.x), -10.3f, -9.9f);
+    run("send Canvas onDown", "frames 100");
+    Assert.InRange(Mathf.DeltaAngle(0, tank.gun.localEulerAngles.x), 2.5f, 2.8f);
     run("send Canvas onFire");
     Assert.Equal(tank.gunPoint.position, find("Shell").transform.position);
     run("frames 1", "send Canvas onPause");
@@ -352,11 +352,14 @@ public class JobTests : Play
   {
     toBattle();
     player().battleTank.cash = 300;
+    Game.killedTanks = 5001;
+    Social.ReportProgress("ACHIEVEMENT_DESTROY_5000_ID", 100, done => {});
     run("trigger player END_LEVEL_POINT", "send DialogLevelCompleate onOk", "frames 1", "send Level1 onClick");
     string shown = printed("send SelectTank onLeaderboard", "send SelectTank onAchievements");
     Assert.Contains("leaderboard LEADERBOARD_ID: 100", shown);
     Assert.Contains("achievement ACHIEVEMENT_LOSE_ANY_STAR_ID: 3 steps", shown);
     Assert.Contains("achievement ACHIEVEMENT_KILL_ID: 1 steps", shown);
+    Assert.Contains("achievement ACHIEVEMENT_DESTROY_50000_ID: 5001 steps", shown);
   }
 
   [Fact]

@@ -104,6 +104,8 @@ namespace UnityEngine {
     public static float Cos(float f) => MathF.Cos(f);
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
     public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0, length);
+    // target - current, the short way round, in -180..180.
+    public static float DeltaAngle(float current, float target) => Repeat(target - current + 180, 360) - 180;
   }
 
   public static class Random {

@@ -12,6 +12,7 @@ namespace UnityEngine {
 
     public Vector3 localPosition { get => lp; set => lp = value; }
     public Quaternion localRotation { get => lr; set => lr = value; }
+    public Vector3 localEulerAngles => lr.eulerAngles;
     public Vector3 localScale { get => ls; set => ls = value; }
     public Transform parent { get => par; set => SetParent(value); }
 
