@@ -81,10 +81,16 @@ public class RuleTests : Play
   [Fact]
   public void starsForTimeAndHealthAreKeptOnceEarnedFirstWinOpensTheNextLevelOnce ()
   {
+    // Reaches the finish at that battle time, with that damage taken.
+    void finish (float time, int damage)
+    {
+      bc.time = time;
+      player.applyDamage(damage);
+      run("trigger player END_LEVEL_POINT");
+    }
+
     toBattle();
-    bc.time = 61;
-    player.applyDamage(150);
-    run("trigger player END_LEVEL_POINT");
+    finish(61, 150);
     DialogLevelCompleate d = GameObject.Find("DialogLevelCompleate").GetComponent<DialogLevelCompleate>();
     Assert.Equal("normalSprite", d.star2.sprite.name);
     Assert.Equal("normalSprite", d.star3.sprite.name);
@@ -95,18 +101,14 @@ public class RuleTests : Play
 
     run("send DialogLevelCompleate onOk");
     again();
-    bc.time = 60;
-    player.applyDamage(140);
-    run("trigger player END_LEVEL_POINT");
+    finish(60, 140);
     Assert.Equal(new[] { 1, 1, 1 }, new[] { l1.grade1, l1.grade2, l1.grade3 });
     Assert.Equal(2, germanTanks.levels.Count);
     Assert.Equal(3, Game.stars);
 
     run("send DialogLevelCompleate onOk");
     again();
-    bc.time = 1000;
-    player.applyDamage(190);
-    run("trigger player END_LEVEL_POINT");
+    finish(1000, 190);
     d = GameObject.Find("DialogLevelCompleate").GetComponent<DialogLevelCompleate>();
     Assert.Equal("fullStar", d.star2.sprite.name);
     Assert.Equal("fullStar", d.star3.sprite.name);
