@@ -25,10 +25,10 @@ public class BattleTank
     // 2 gives 100 * 1.4 = 140.
     _hp = _maxHp = (int)(infoTank.hp * (1f + (tank.hp * 0.2f)));
 		// Armor and penetration grow by a flat 10 per level instead.
-		_armor = infoTank.armor + ((int)tank.armor * 10);
+		_armor = infoTank.armor + (tank.armor * 10);
     _damage = (int)(infoTank.damage * (1f + (tank.damage * 0.2f)));
     _rof = (int)(infoTank.rof * (1f + (tank.rof * 0.2f)));
-		_penetration = infoTank.penetration + ((int)tank.penetration * 10);
+		_penetration = infoTank.penetration + (tank.penetration * 10);
     isPlayerTank = true;
   }
 
@@ -38,7 +38,7 @@ public class BattleTank
   public BattleTank(InfoTank infoTank, float hpRate = 1f) {
     this.infoTank = infoTank;
 
-    _hp = _maxHp = (int)((float)infoTank.hp * hpRate);
+    _hp = _maxHp = (int)(infoTank.hp * hpRate);
     _armor = infoTank.armor;
     _damage = infoTank.damage;
     _rof = infoTank.rof;

@@ -23,7 +23,7 @@ public class Box : MonoBehaviour {
       go.transform.position = transform.position;
 
       // The sound is put on the crash object because this box is destroyed right away.
-      AudioSource source = go.gameObject.AddComponent<AudioSource>();
+      AudioSource source = go.AddComponent<AudioSource>();
       source.clip = PlayerTank.BOX;
       source.volume = 0.75f;
       if(Game.isSound) {

@@ -102,7 +102,7 @@ public class DialogLevelCompleate : MonoBehaviour {
 
 		// Float division keeps the health ratio from truncating to zero before it is scaled to a
 		// percent.
-		if (((float)bc.playerTank.battleTank.hp / (float)bc.playerTank.battleTank.maxHp) * 100 >= percent) {
+		if (((float)bc.playerTank.battleTank.hp / bc.playerTank.battleTank.maxHp) * 100 >= percent) {
 			_tempLevel.grade3 = 1;
 		} else if (_tempLevel.grade3 != 1) {
 			star3.sprite = normalSprite;

@@ -51,7 +51,7 @@ public class GPGS : MonoBehaviour
   public void onPremium () {
     if (Game.isPremium && Social.localUser.authenticated)
     {
-      GooglePlayGames.BasicApi.Achievement achievement = (Social.Active as PlayGamesPlatform).GetAchievement(ACHIEVEMENT_PREMIUM);
+      Achievement achievement = (Social.Active as PlayGamesPlatform).GetAchievement(ACHIEVEMENT_PREMIUM);
       if (!achievement.IsUnlocked)
       {
         Social.ReportProgress(ACHIEVEMENT_PREMIUM, 100.0f, success => {});
@@ -80,7 +80,7 @@ public class GPGS : MonoBehaviour
         }
       }
       
-      GooglePlayGames.BasicApi.Achievement achievement = (Social.Active as PlayGamesPlatform).GetAchievement(ACHIEVEMENT_UPGRADE);
+      Achievement achievement = (Social.Active as PlayGamesPlatform).GetAchievement(ACHIEVEMENT_UPGRADE);
       if (!achievement.IsUnlocked)
       {
         int diffSteps = countMaxUpgrades - achievement.CurrentSteps; 
@@ -96,7 +96,7 @@ public class GPGS : MonoBehaviour
   {
     if (Social.localUser.authenticated)
     {      
-      GooglePlayGames.BasicApi.Achievement achievement = (Social.Active as PlayGamesPlatform).GetAchievement(ACHIEVEMENT_LOSE_ANY_STAR);
+      Achievement achievement = (Social.Active as PlayGamesPlatform).GetAchievement(ACHIEVEMENT_LOSE_ANY_STAR);
       if (!achievement.IsUnlocked)
       {     
         int diffSteps = Game.stars - achievement.CurrentSteps;

@@ -251,7 +251,7 @@ public class Game : MonoBehaviour {
 	/// Opens a dialog prefab under the Canvas, stretched to fill it, as the scripts open theirs.
 	/// </summary>
 	public GameObject openDialog (string name) {
-		GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/Dialogs/" + name)) as GameObject;
+		GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/Dialogs/" + name));
 		go.name = name;
 		go.transform.parent = GameObject.Find ("Canvas").transform;
 		go.transform.localScale = new Vector3 (1, 1, 1);

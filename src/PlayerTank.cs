@@ -174,7 +174,7 @@ public class PlayerTank : MonoBehaviour
     		// Stops the battle before the crash dialog opens. The dialog is stretched to fill the
     		// Canvas through its zero anchored position and zero size.
     		GameObject.Find("Canvas").GetComponent<BattleController>().isActive = false;
-    		GameObject dialog = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Dialogs/DialogTankCrashed"));
+    		GameObject dialog = Instantiate(Resources.Load<GameObject>("Prefabs/Dialogs/DialogTankCrashed"));
     	    dialog.transform.parent = GameObject.Find("Canvas").transform;
     	    dialog.transform.localScale = new Vector3(1, 1, 1);
     	    dialog.GetComponent<RectTransform>().anchoredPosition = new Vector2();
@@ -216,7 +216,7 @@ public class PlayerTank : MonoBehaviour
         if(battleTank.isPlayerTank && other.name == "END_LEVEL_POINT" && GameObject.Find("DialogLevelCompleate") == null) {
             moveAudioSource.Stop();
             GameObject.Find("Canvas").GetComponent<BattleController>().isActive = false;
-            GameObject dialog = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Dialogs/DialogLevelCompleate"));
+            GameObject dialog = Instantiate(Resources.Load<GameObject>("Prefabs/Dialogs/DialogLevelCompleate"));
             dialog.name = "DialogLevelCompleate";
             dialog.transform.parent = GameObject.Find("Canvas").transform;
             dialog.transform.localScale = new Vector3(1, 1, 1);

@@ -53,7 +53,7 @@ public class SelectCampaign : MonoBehaviour {
 			Game.instance.currentCampaign = CAMPAIGN.USSR;
 			GameObject.Find ("Canvas").GetComponent<StateController> ().onSelectType ();
 		} else {
-			GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/Dialogs/DialogPremium")) as GameObject;
+			GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/Dialogs/DialogPremium"));
 			go.name = "DialogPremium";
 			go.transform.parent = GameObject.Find ("Canvas").transform;
 			go.transform.localScale = new Vector3 (1, 1, 1);

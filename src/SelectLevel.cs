@@ -38,7 +38,7 @@ public class SelectLevel : MonoBehaviour {
 
 	public void onSettings(){
 		ClickSound.play ();
-		GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/Dialogs/DialogSettings")) as GameObject;
+		GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/Dialogs/DialogSettings"));
 		go.transform.parent = GameObject.Find ("Canvas").transform;
 		go.transform.localScale = new Vector3 (1, 1, 1);
 		go.GetComponent<RectTransform>().anchoredPosition = new Vector2 (0, 0);

@@ -136,10 +136,10 @@ public class SelectTank : MonoBehaviour {
 				// Displayed stats use the same formulas as the upgrade dialog: +20% per grade, or
 				// +10 flat for armor and penetration.
 				hpT.text = ((int)(tank.infoTank.hp * (1 + tank.hp * 0.2f))).ToString();
-				armorT.text = ((int)(tank.infoTank.armor + tank.armor * 10)).ToString();
+				armorT.text = (tank.infoTank.armor + tank.armor * 10).ToString();
 				damageT.text = ((int)(tank.infoTank.damage * (1 + tank.damage * 0.2f))).ToString ();
 				rofT.text = ((int)(tank.infoTank.rof * (1 + tank.rof * 0.2f))).ToString();
-				penetrationT.text = ((int)(tank.infoTank.penetration + tank.penetration * 10)).ToString();
+				penetrationT.text = (tank.infoTank.penetration + tank.penetration * 10).ToString();
 				break;
 			}
 		}
@@ -182,7 +182,7 @@ public class SelectTank : MonoBehaviour {
 
 	public void onSettings(){
 		ClickSound.play ();
-		GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/Dialogs/DialogSettings")) as GameObject;
+		GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/Dialogs/DialogSettings"));
 		go.transform.parent = GameObject.Find ("Canvas").transform;
 		go.transform.localScale = new Vector3 (1, 1, 1);
 		go.GetComponent<RectTransform>().anchoredPosition = new Vector2 (0, 0);

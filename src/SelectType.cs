@@ -35,7 +35,7 @@ public class SelectType : MonoBehaviour {
 	public void onSettings(){
 		ClickSound.play ();
 		// The settings dialog is parented to the canvas and stretched to fill it.
-		GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/Dialogs/DialogSettings")) as GameObject;
+		GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/Dialogs/DialogSettings"));
 		go.transform.parent = GameObject.Find ("Canvas").transform;
 		go.transform.localScale = new Vector3 (1, 1, 1);
 		go.GetComponent<RectTransform>().anchoredPosition = new Vector2 (0, 0);

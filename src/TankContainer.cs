@@ -11,7 +11,7 @@ public class TankContainer : MonoBehaviour {
 		}
 		InfoTank info = tank.infoTank;
 		// The same path LevelCreator loads: Tanks/<campaign name>/<class folder>/<name>/<name>.
-		GameObject go = Instantiate (Resources.Load<GameObject> ("Tanks/" + Game.getCampName (info.campaign) + "/" + Game.getTankType (info.type) + "/" + info.name + "/" + info.name)) as GameObject;
+		GameObject go = Instantiate (Resources.Load<GameObject> ("Tanks/" + Game.getCampName (info.campaign) + "/" + Game.getTankType (info.type) + "/" + info.name + "/" + info.name));
 		go.transform.parent = transform;
 	}
 }
