@@ -12,9 +12,7 @@ public class BoxCrash : MonoBehaviour {
   /// </summary>
   void Update () {
     if(ps) {
-      bool alive = ps.IsAlive();
-
-      if(!alive) {
+      if(!ps.IsAlive()) {
         Destroy(gameObject);
       }
     }

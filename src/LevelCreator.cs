@@ -44,11 +44,10 @@ public class LevelCreator : MonoBehaviour
 		//map add
 		foreach (int prefabId in mapLevel.fragments)
 		{
-			GameObject map = null;
 			// Ids in the level tables are 1-based. Id 43 loads MapPrefabs[42], so MapPrefabs must
 			// hold at least as many entries as the largest id used. An id of 0 or one past the end
 			// throws IndexOutOfRange.
-			map = addMap(MapPrefabs[prefabId - 1]);
+			GameObject map = addMap(MapPrefabs[prefabId - 1]);
 			if (map)
 			{
 				// Only direct children named exactly "TankPoint" count as spawn points; deeper

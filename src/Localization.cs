@@ -49,10 +49,7 @@ public class Localization
 		
 		  var entry = new Dictionary<string, string>();
 		  for (var j = 0; j < header.Length && j < values.Length; j++ ) {
-			  string value = values[j];
-			  value = value.TrimStart(TRIM_CHARS).TrimEnd(TRIM_CHARS).Replace("\\n", "\n");
-			  string finalvalue = value;			
-			  entry[header[j]] = finalvalue;
+			  entry[header[j]] = values[j].TrimStart(TRIM_CHARS).TrimEnd(TRIM_CHARS).Replace("\\n", "\n");
 		  }
         
 		  list.Add(entry);

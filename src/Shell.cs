@@ -117,8 +117,7 @@ public class Shell : MonoBehaviour {
                 } else {
                     if (playerTank.guiHPBar)
                     {
-                        int hp; 
-                        hp = playerTank.battleTank.applyDamage(
+                        int hp = playerTank.battleTank.applyDamage(
                             battleTank.damage + (int)(battleTank.damage * Random.Range(-0.1f, 0.1f))
                             );
                         if (battleTank.isPlayerTank)
