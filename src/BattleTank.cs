@@ -60,14 +60,14 @@ public class BattleTank
   /// returns 30 and hp stays at zero.
   /// </summary>
   public int applyDamage(int damage) {
-    int tmpHp = _hp - damage;
+    int hpLeft = _hp - damage;
 
-    if(tmpHp < 0) {
-      tmpHp = 0;
+    if(hpLeft < 0) {
+      hpLeft = 0;
       damage = _hp;
     }
 
-    _hp = tmpHp;
+    _hp = hpLeft;
 
     return damage;
   }

@@ -64,17 +64,17 @@ public class CameraController : MonoBehaviour {
     }
 
     // Only the pitch is set; yaw and roll keep their scene values.
-    Vector3 tmp = transform.eulerAngles;
-    tmp.x = xRot;
-    transform.eulerAngles = tmp;
+    Vector3 angles = transform.eulerAngles;
+    angles.x = xRot;
+    transform.eulerAngles = angles;
   }
 
   private void calcPos() {
-    Vector3 tmp = transform.position;
-    tmp.z = target.position.z + offset;
-    tmp.y = target.position.y + height;
-    tmp.x = distance;
+    Vector3 position = transform.position;
+    position.z = target.position.z + offset;
+    position.y = target.position.y + height;
+    position.x = distance;
 
-    transform.position = tmp;
+    transform.position = position;
   }
 }

@@ -58,9 +58,9 @@ public class DESEncryption : IEncryption
 
         using (CryptoStream cryptStream = new CryptoStream(reader, cryptoProvider.CreateDecryptor(key, IVBytes), CryptoStreamMode.Read))
         {
-          using (StreamReader eof = new StreamReader(cryptStream))
+          using (StreamReader streamReader = new StreamReader(cryptStream))
           {
-            plainText = eof.ReadToEnd();
+            plainText = streamReader.ReadToEnd();
             return true;
           }
         }

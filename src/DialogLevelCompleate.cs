@@ -73,19 +73,19 @@ public class DialogLevelCompleate : MonoBehaviour {
 		totalCash.text = Game.priceToFormat (Game.CurrentTankTypeCampaign.cash);
 
 		//GRADE
-		Level _tempLevel = Game.CurrentTankTypeCampaign.levels [Game.currentLevel - 1];
+		Level playedLevel = Game.CurrentTankTypeCampaign.levels [Game.currentLevel - 1];
 		BattleController bc = GameObject.Find ("Canvas").GetComponent<BattleController> ();
 
 		// First completion earns star one and unlocks the next level once; level 15 has no
 		// successor.
-		if (_tempLevel.grade1 == 0) {
-			_tempLevel.grade1 = 1;
+		if (playedLevel.grade1 == 0) {
+			playedLevel.grade1 = 1;
 			//Open next level
-			if (_tempLevel.id != 15) {
+			if (playedLevel.id != 15) {
 				Level level = new Level ();
 				level.tankTypeCampaign = Game.CurrentTankTypeCampaign;
 				level.tankType = Game.CurrentTankTypeCampaign.type;
-				level.id = _tempLevel.id + 1;
+				level.id = playedLevel.id + 1;
 				level.grade1 = 0;
 				level.grade2 = 0;
 				level.grade3 = 0;
@@ -95,16 +95,16 @@ public class DialogLevelCompleate : MonoBehaviour {
 
 		// A star already earned stays earned; the sprite is dimmed only if it was never won.
 		if (bc.time <= time) {
-			_tempLevel.grade2 = 1;
-		} else if (_tempLevel.grade2 != 1) {
+			playedLevel.grade2 = 1;
+		} else if (playedLevel.grade2 != 1) {
 			star2.sprite = normalSprite;
 		}
 
 		// Float division keeps the health ratio from truncating to zero before it is scaled to a
 		// percent.
 		if (((float)bc.playerTank.battleTank.hp / bc.playerTank.battleTank.maxHp) * 100 >= percent) {
-			_tempLevel.grade3 = 1;
-		} else if (_tempLevel.grade3 != 1) {
+			playedLevel.grade3 = 1;
+		} else if (playedLevel.grade3 != 1) {
 			star3.sprite = normalSprite;
 		}
 		// Save after all grades are set so the unlocked level and stars persist together.

@@ -34,37 +34,37 @@ public class DialogUpgrade : MonoBehaviour {
 			}
 			i++;
 		}
-		string g = string.Empty;
-		string gr = string.Empty;
+		string partName = string.Empty;
+		string statName = string.Empty;
 		int val = 0;
 		switch (gradeType) {
 		case GRADE_TYPE.PENETRATION:
-			g = Localization.instance.Get ("SHELL");
-			gr = Localization.instance.Get ("penetrationy");
+			partName = Localization.instance.Get ("SHELL");
+			statName = Localization.instance.Get ("penetrationy");
 			iconImage.sprite = icons [0];
 			val = tank.infoTank.penetration;
 			break;
 		case GRADE_TYPE.ROF:
-			g = Localization.instance.Get ("GUN RAMMER");
-			gr = Localization.instance.Get ("rofy");
+			partName = Localization.instance.Get ("GUN RAMMER");
+			statName = Localization.instance.Get ("rofy");
 			iconImage.sprite = icons [1];
 			val = tank.infoTank.rof;
 			break;
 		case GRADE_TYPE.DAMAGE:
-			g = Localization.instance.Get ("GUN");
-			gr = Localization.instance.Get ("damagey");
+			partName = Localization.instance.Get ("GUN");
+			statName = Localization.instance.Get ("damagey");
 			iconImage.sprite = icons [2];
 			val = tank.infoTank.damage;
 			break;
 		case GRADE_TYPE.HP:
-			g = Localization.instance.Get ("TURRET");
-			gr = Localization.instance.Get ("hp");
+			partName = Localization.instance.Get ("TURRET");
+			statName = Localization.instance.Get ("hp");
 			iconImage.sprite = icons [3];
 			val = tank.infoTank.hp;
 			break;
 		case GRADE_TYPE.ARMOR:
-			g = Localization.instance.Get ("HULL");
-			gr = Localization.instance.Get ("armory");
+			partName = Localization.instance.Get ("HULL");
+			statName = Localization.instance.Get ("armory");
 			iconImage.sprite = icons [4];
 			val = tank.infoTank.armor;
 			break;
@@ -72,7 +72,7 @@ public class DialogUpgrade : MonoBehaviour {
 
 		iconImage.SetNativeSize ();
 
-		gradeName.text = g;
+		gradeName.text = partName;
 
 		// The price is for the next grade, so it depends on both the tank level and the current
 		// grade.
@@ -83,9 +83,9 @@ public class DialogUpgrade : MonoBehaviour {
 		// Armor and penetration rise by a flat 10 per grade; other stats by 20% per grade, e.g.
 		// 100 at grade 1 shows 140.
 		if (gradeType == GRADE_TYPE.ARMOR || gradeType == GRADE_TYPE.PENETRATION) {
-			text.text = upgradeText.Replace ("%1", gr).Replace ("%2", (val + (tank.getGrade (gradeType) + 1) * 10).ToString ());
+			text.text = upgradeText.Replace ("%1", statName).Replace ("%2", (val + (tank.getGrade (gradeType) + 1) * 10).ToString ());
 		} else {
-			text.text = upgradeText.Replace ("%1", gr).Replace ("%2", ((int)(val * (1f + (tank.getGrade (gradeType) + 1) * 0.2f))).ToString());
+			text.text = upgradeText.Replace ("%1", statName).Replace ("%2", ((int)(val * (1f + (tank.getGrade (gradeType) + 1) * 0.2f))).ToString());
 		}
 
 		priceText.text = Game.priceToFormat (price);

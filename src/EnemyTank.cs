@@ -30,20 +30,20 @@ public class EnemyTank : PlayerTank {
       Vector3 target = bodyMR.bounds.center;
       target.y += 0.2f;
 
-      Vector3 newVec = target - tankController.gun.transform.position;
+      Vector3 toTarget = target - tankController.gun.transform.position;
 
-      float dangl = Vector3.Angle(-tankController.gun.transform.up, newVec);
-      Vector3 mycross = Vector3.Cross(-tankController.gun.transform.up, newVec);
+      float aimAngle = Vector3.Angle(-tankController.gun.transform.up, toTarget);
+      Vector3 cross = Vector3.Cross(-tankController.gun.transform.up, toTarget);
 
       // The sign of the cross product's x decides the turn direction, so the angle becomes signed.
-      if(mycross.x <= 0) {
-        dangl = -dangl;
+      if(cross.x <= 0) {
+        aimAngle = -aimAngle;
       }
 
       // A 0.5 degree dead zone stops the gun jittering around the target.
-      if(dangl > 0.5f) {
+      if(aimAngle > 0.5f) {
         tankController.moveGun(1);
-      } else if(dangl < -0.5f) {
+      } else if(aimAngle < -0.5f) {
         tankController.moveGun(-1);
       } else {
         tankController.moveGun(0);
@@ -51,8 +51,8 @@ public class EnemyTank : PlayerTank {
 
       // Distance is measured in the y-z plane only, compared as squares so no square root is
       // taken.
-      float newDist = Mathf.Pow(newVec.y, 2) + Mathf.Pow(newVec.z, 2);
-      if(newDist <= Mathf.Pow(range, 2)) {
+      float sqrDistance = Mathf.Pow(toTarget.y, 2) + Mathf.Pow(toTarget.z, 2);
+      if(sqrDistance <= Mathf.Pow(range, 2)) {
         if(nextFire < Time.time && !playerTank.battleTank.isDead) {
           fire();
         }

@@ -75,15 +75,15 @@ public class LevelCreator : MonoBehaviour
 			// stay empty. For example, 3 points and ids {3, 3, 3, 4, 3, 4} spawn only the first
 			// three.
 			if (tankPoints.Count > i) {
-				InfoTank tk = Game.instance.getInfoTank (tankId);
+				InfoTank info = Game.instance.getInfoTank (tankId);
 				// addTank returns null when no prefab is found at the resource path. The
 				// AddComponent call below would then throw, so every enemy id needs a matching
 				// resource.
-				GameObject enemyTank = addTank (tk, tankPoints [i].position);
+				GameObject enemyTank = addTank (info, tankPoints [i].position);
 				EnemyTank enemyScript = enemyTank.AddComponent<EnemyTank> ();
 				// The value passed to BattleTank depends on the player's tank class, not the
 				// enemy's. It is 0.88 when the player drives class 3 and 0.5 otherwise.
-				enemyScript.battleTank = new BattleTank (tk, Game.currentTank.infoTank.type == 3 ? 0.88f : 0.5f);
+				enemyScript.battleTank = new BattleTank (info, Game.currentTank.infoTank.type == 3 ? 0.88f : 0.5f);
 				enemyScript.yRot = 180f;
 				enemyTanks.Add (enemyTank);
 				i++;
@@ -109,40 +109,40 @@ public class LevelCreator : MonoBehaviour
 	/// </summary>
 	private GameObject addTank(InfoTank tank, Vector3 position)
 	{
-		GameObject playerTank = null;
+		GameObject tankObject = null;
 		// The resource path has the form Tanks/<campaign name>/<class folder>/<name>/<name>. For
 		// example, a type 2 tank named "X" loads Tanks/<camp>/AT-SPG/X/X.
-		string tname = "Tanks/" + Game.getCampName (tank.campaign) + "/";
+		string path = "Tanks/" + Game.getCampName (tank.campaign) + "/";
 		// A type other than 1, 2 or 3 adds no class folder, giving Tanks/<camp>/<name>/<name>.
 		switch (tank.type) {
 		case 1:
-			tname += "TANK/";
+			path += "TANK/";
 			break;
 		case 2:
-			tname += "AT-SPG/";
+			path += "AT-SPG/";
 			break;
 		case 3:
-			tname += "SPG/";
+			path += "SPG/";
 			break;
 		}
-		tname += tank.name + "/" + tank.name;
-		GameObject tankPrefab = Resources.Load<GameObject> (tname);
+		path += tank.name + "/" + tank.name;
+		GameObject tankPrefab = Resources.Load<GameObject> (path);
 		
 		if (tankPrefab != null)
 		{
 			transform.localRotation = Quaternion.Euler(Vector3.zero);
 
-			playerTank = GameObject.Instantiate (tankPrefab);
-			playerTank.name = tankPrefab.name;
+			tankObject = GameObject.Instantiate (tankPrefab);
+			tankObject.name = tankPrefab.name;
 			// Every spawned tank, player or enemy, gets the "Tank" tag.
-			playerTank.tag = "Tank";
+			tankObject.tag = "Tank";
 			// The world position is set first, then the local rotation is reset to identity.
 			// Enemies carry their own yRot, set in init.
-			playerTank.transform.position = position;
-			playerTank.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
+			tankObject.transform.position = position;
+			tankObject.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
 		}
 
-		return playerTank;
+		return tankObject;
 	}
 
 	/// <summary>

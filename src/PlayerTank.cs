@@ -128,10 +128,10 @@ public class PlayerTank : MonoBehaviour
         
             // Type 3 fires at less than half the impulse of the other types. The sign sends the
             // shell against the gun's up axis.
-            float fordceMult = battleTank.infoTank.type == 3 ? -350 : -900;
+            float forceMult = battleTank.infoTank.type == 3 ? -350 : -900;
             // transform.rotation.y is a quaternion component, not a number of degrees. At zero
             // rotation the cosine is 1, so the full impulse applies.
-            Vector3 force = tankController.gun.transform.up * fordceMult * Mathf.Cos((transform.rotation.y / 180) * Mathf.PI);
+            Vector3 force = tankController.gun.transform.up * forceMult * Mathf.Cos((transform.rotation.y / 180) * Mathf.PI);
             shellObject.GetComponent<Rigidbody>().AddForce(force, ForceMode.Impulse);
             // The recoil is twice the tank's mass along the gun's up axis, opposite to the shell's
             // push, so heavier tanks take a proportionally larger kick.

@@ -13,18 +13,18 @@ public class SelectLevel : MonoBehaviour {
 		// Campaign and tank type enums start at 1, so both indices are shifted down.
 		TankTypeCampaign tc = Game.instance.campaigns [(byte)Game.instance.currentCampaign - 1].tankTypeCampaigns [(byte)Game.instance.currentTankType - 1];
 		for (int i = 0; i < 15; i++) {
-			bool isNull = false;
+			bool isFound = false;
 			foreach (Level level in tc.levels) {
 				// Levels are matched by id rather than list position; a missing id shows as
 				// locked.
 				if (level.id == i + 1) {
 					buttons [i].init (level);
-					isNull = true;
+					isFound = true;
 					break;
 				}
 			}
 
-			if (!isNull) {
+			if (!isFound) {
 				buttons [i].init (null, i + 1);
 			}
 		}

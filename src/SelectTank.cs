@@ -17,7 +17,7 @@ public class SelectTank : MonoBehaviour {
 	public TankContainer tankContainer;
 	public TPButtons tpButtons;
 
-	bool oldC;
+	bool hasOldTank;
 
 	Tank tank;
 	public Text hpT;
@@ -50,48 +50,48 @@ public class SelectTank : MonoBehaviour {
 	public void init(){
 		isUpdateAd = true;
 		unlockTank.gameObject.SetActive (false);
-		oldC = false;
+		hasOldTank = false;
 		premiumButton.SetActive (!Game.isPremium);
 		initTanks ();
 		int i = 0;
-		// oldC records whether the previously selected tank belongs to this list.
+		// hasOldTank records whether the previously selected tank belongs to this list.
 		foreach (var item in Game.CurrentTankTypeCampaign.tanks) {
 			if (item.isOpen == 1) {
 				i++;
 			}
 			if (item == tank) {
-				oldC = true;
+				hasOldTank = true;
 			}
 		}
 
 		if (Game.currentTank != null) {
 			selectTank (Game.currentTank.id);
 		} else if(Game.CurrentTankTypeCampaign.tanks.Count > 0){
-			if (oldC) {
+			if (hasOldTank) {
 				foreach (TankWidget t in tankWidgets) {
 					t.playSound = false;
 					selectTank (tank.id);
 				}
 			} else{
 				// Picks the last tank in the leading run of open tanks.
-				int cash = 0;
+				int lastOpenId = 0;
 				foreach (Tank t in Game.CurrentTankTypeCampaign.tanks) {
 					if (t.isOpen == 0) {
 						break;
 					}
-					cash = t.id;
+					lastOpenId = t.id;
 				}
-				selectTank (cash);
+				selectTank (lastOpenId);
 			}
 		}
 
 		cashText.text = Game.priceToFormat (Game.CurrentTankTypeCampaign.cash);
 
 		// Assumes at least one open tank, or i - 1 would be -1.
-		var myTank = Game.CurrentTankTypeCampaign.tanks [i - 1];
+		var newestTank = Game.CurrentTankTypeCampaign.tanks [i - 1];
 		// The next tank is offered once every stat of the newest open tank reaches 3 and fewer
 		// than 7 tanks are open.
-		if (myTank != null && i != 7 && myTank.penetration == 3 && myTank.rof == 3 && myTank.damage == 3 && myTank.hp == 3 && myTank.armor == 3) {
+		if (newestTank != null && i != 7 && newestTank.penetration == 3 && newestTank.rof == 3 && newestTank.damage == 3 && newestTank.hp == 3 && newestTank.armor == 3) {
 			unlockTank.gameObject.SetActive (true);
 			unlockTank.init (Game.CurrentTankTypeCampaign.tanks [i].infoTank);
 		}

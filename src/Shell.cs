@@ -19,9 +19,9 @@ public class Shell : MonoBehaviour {
     void Start ()
     {
         destroyedTime = Time.time + liveTime;
-        TrailRenderer test = transform.FindChild("shell").GetComponent<TrailRenderer>();
+        TrailRenderer trail = transform.FindChild("shell").GetComponent<TrailRenderer>();
         // The trail width follows the caliber scale, so a caliber of 100 gives a width of 0.1.
-        test.startWidth = test.endWidth = transform.localScale.x / 1000;
+        trail.startWidth = trail.endWidth = transform.localScale.x / 1000;
         // The hit range in OnCollisionEnter is measured from this spawn point.
         startPosition = transform.position;
     }
@@ -45,21 +45,21 @@ public class Shell : MonoBehaviour {
             Rigidbody rb = hit.GetComponent<Rigidbody>();
             if (rb != null)
             {
-                Barrel b = rb.GetComponent<Barrel>();
+                Barrel barrel = rb.GetComponent<Barrel>();
                 Box box = rb.GetComponent<Box>();
-                EnemyTank en = rb.GetComponent<EnemyTank>();
-                if (b == false && box == false && en == false)
+                EnemyTank enemy = rb.GetComponent<EnemyTank>();
+                if (barrel == false && box == false && enemy == false)
                 {
                     rb.AddExplosionForce(power * battleTank.infoTank.caliber, transform.position, radius, 3.0F);
                 }
-                else if (b == true) {
-                    b.onExplode();
+                else if (barrel == true) {
+                    barrel.onExplode();
                 }
                 else if (box == true) {
                     box.destroy();
                 }
-                else if (en == true) {
-                    en.isActive = true;
+                else if (enemy == true) {
+                    enemy.isActive = true;
                     // Hitting an enemy wakes every enemy whose z is lower than the hit tank's z.
                     GameObject[] tanks = GameObject.FindGameObjectsWithTag("Tank");
                     foreach (GameObject tank in tanks)
@@ -67,7 +67,7 @@ public class Shell : MonoBehaviour {
                         EnemyTank enemyTank = tank.GetComponent<EnemyTank>();
                         if (enemyTank && !enemyTank.battleTank.isPlayerTank)
                         {
-                            if (tank.transform.position.z < en.transform.position.z)
+                            if (tank.transform.position.z < enemy.transform.position.z)
                             {
                                 enemyTank.isActive = true;
                             }
@@ -117,16 +117,16 @@ public class Shell : MonoBehaviour {
                 } else {
                     if (playerTank.guiHPBar)
                     {
-                        int hp = playerTank.battleTank.applyDamage(
+                        int damage = playerTank.battleTank.applyDamage(
                             battleTank.damage + (int)(battleTank.damage * Random.Range(-0.1f, 0.1f))
                             );
                         if (battleTank.isPlayerTank)
                         {
                             // The reward is 0.8 of the damage times the target's level, with 1.3
                             // times more for type 3 shooters.
-                            battleTank.cash += (int)(hp * 1.6f * playerTank.battleTank.infoTank.level  * (battleTank.infoTank.type == 3 ? 1.3f : 1)) / 2;
+                            battleTank.cash += (int)(damage * 1.6f * playerTank.battleTank.infoTank.level  * (battleTank.infoTank.type == 3 ? 1.3f : 1)) / 2;
                         }
-                        playerTank.guiHPBar.hitDamage(hp);
+                        playerTank.guiHPBar.hitDamage(damage);
                     }
                     if (playerTank.battleTank.isDead)
                     {
@@ -140,11 +140,11 @@ public class Shell : MonoBehaviour {
                 }
             }
 
-            GameObject death = (GameObject)Instantiate(PlayerTank.CONTACT);
-            death.transform.position = playerTank.transform.FindChild("body").GetComponent<MeshRenderer>().bounds.center;
+            GameObject contact = (GameObject)Instantiate(PlayerTank.CONTACT);
+            contact.transform.position = playerTank.transform.FindChild("body").GetComponent<MeshRenderer>().bounds.center;
         } else {
-            GameObject death = (GameObject)Instantiate(PlayerTank.CONTACT);
-            death.transform.position = transform.position;
+            GameObject contact = (GameObject)Instantiate(PlayerTank.CONTACT);
+            contact.transform.position = transform.position;
             audioSource.clip = PlayerTank.DEATH_AUDIO;
         }
 		if(Game.isSound) audioSource.Play();
