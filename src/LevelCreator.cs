@@ -82,8 +82,8 @@ public class LevelCreator : MonoBehaviour
 				GameObject enemyTank = addTank (info, tankPoints [i].position);
 				EnemyTank enemyScript = enemyTank.AddComponent<EnemyTank> ();
 				// The value passed to BattleTank depends on the player's tank class, not the
-				// enemy's. It is 0.88 when the player drives class 3 and 0.5 otherwise.
-				enemyScript.battleTank = new BattleTank (info, Game.currentTank.infoTank.type == 3 ? 0.88f : 0.5f);
+				// enemy's. It is 0.88 when the player drives an SPG and 0.5 otherwise.
+				enemyScript.battleTank = new BattleTank (info, Game.currentTank.infoTank.type == (int)TANK_TYPE.SPG ? 0.88f : 0.5f);
 				enemyScript.yRot = 180f;
 				enemyTanks.Add (enemyTank);
 				i++;
@@ -111,17 +111,17 @@ public class LevelCreator : MonoBehaviour
 	{
 		GameObject tankObject = null;
 		// The resource path has the form Tanks/<campaign name>/<class folder>/<name>/<name>. For
-		// example, a type 2 tank named "X" loads Tanks/<camp>/AT-SPG/X/X.
+		// example, an AT-SPG named "X" loads Tanks/<camp>/AT-SPG/X/X.
 		string path = "Tanks/" + Game.getCampName (tank.campaign) + "/";
-		// A type other than 1, 2 or 3 adds no class folder, giving Tanks/<camp>/<name>/<name>.
+		// A type outside TANK_TYPE adds no class folder, giving Tanks/<camp>/<name>/<name>.
 		switch (tank.type) {
-		case 1:
+		case (int)TANK_TYPE.TANK:
 			path += "TANK/";
 			break;
-		case 2:
+		case (int)TANK_TYPE.AT_SPG:
 			path += "AT-SPG/";
 			break;
-		case 3:
+		case (int)TANK_TYPE.SPG:
 			path += "SPG/";
 			break;
 		}

@@ -126,9 +126,9 @@ public class PlayerTank : MonoBehaviour
             shellObject.transform.localScale = new Vector3(battleTank.infoTank.caliber, battleTank.infoTank.caliber, battleTank.infoTank.caliber);
             shellObject.GetComponent<Shell>().battleTank = battleTank;   
         
-            // Type 3 fires at less than half the impulse of the other types. The sign sends the
+            // An SPG fires at less than half the impulse of the other types. The sign sends the
             // shell against the gun's up axis.
-            float forceMult = battleTank.infoTank.type == 3 ? -350 : -900;
+            float forceMult = battleTank.infoTank.type == (int)TANK_TYPE.SPG ? -350 : -900;
             // transform.rotation.y is a quaternion component, not a number of degrees. At zero
             // rotation the cosine is 1, so the full impulse applies.
             Vector3 force = tankController.gun.transform.up * forceMult * Mathf.Cos((transform.rotation.y / 180) * Mathf.PI);
@@ -275,11 +275,11 @@ public class PlayerTank : MonoBehaviour
     {
         switch (type)
         {
-            case 1:
+            case (int)TANK_TYPE.TANK:
                 return 30;
-            case 2:
+            case (int)TANK_TYPE.AT_SPG:
                 return 38;
-            case 3:
+            case (int)TANK_TYPE.SPG:
                 return 70;
             default:
                 return 0;

@@ -123,8 +123,8 @@ public class Shell : MonoBehaviour {
                         if (battleTank.isPlayerTank)
                         {
                             // The reward is 0.8 of the damage times the target's level, with 1.3
-                            // times more for type 3 shooters.
-                            battleTank.cash += (int)(damage * 1.6f * playerTank.battleTank.infoTank.level  * (battleTank.infoTank.type == 3 ? 1.3f : 1)) / 2;
+                            // times more for SPG shooters.
+                            battleTank.cash += (int)(damage * 1.6f * playerTank.battleTank.infoTank.level  * (battleTank.infoTank.type == (int)TANK_TYPE.SPG ? 1.3f : 1)) / 2;
                         }
                         playerTank.guiHPBar.hitDamage(damage);
                     }

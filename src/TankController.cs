@@ -354,9 +354,9 @@ public class TankController : MonoBehaviour
             else
             {
                 col.brakeTorque = 0;
-                // Types 1 and 2 use the faster torque steps both ways. Other types only use them
+                // Tanks and AT-SPGs use the faster torque steps both ways. Other types only use them
                 // when going forward, and reversing uses lower speed steps.
-                if (accel > 0 || playerTank.battleTank.infoTank.type == 1 || playerTank.battleTank.infoTank.type == 2)
+                if (accel > 0 || playerTank.battleTank.infoTank.type == (int)TANK_TYPE.TANK || playerTank.battleTank.infoTank.type == (int)TANK_TYPE.AT_SPG)
                 {
                     if (magnitude < 3.5f) {
                         col.motorTorque = accel * forwardTorque;
