@@ -243,7 +243,7 @@ public class PlayerTank : MonoBehaviour
                 return;
             }
 
-            // A force of 5 gives 50 damage before the armor logic in applyDamage.
+            // A force of 5 gives 50 damage; applyDamage caps it at the hp left.
             int damage = (int)(colForce * 10);
             damage = battleTank.applyDamage(damage);
             if (guiHPBar)
