@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 5: physics, renderers, sound, camera), written for this project.
+// Stand-in for the Unity engine (physics, renderers, sound, camera), written for this project.
 using System.Linq;
 
 namespace UnityEngine {

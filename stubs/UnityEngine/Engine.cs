@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 3: the frame loop, scenes, resources), written for this project.
+// Stand-in for the Unity engine (the frame loop, scenes, resources), written for this project.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 4: math types), written for this project.
+// Stand-in for the Unity engine (math types), written for this project.
 using System;
 
 namespace UnityEngine {

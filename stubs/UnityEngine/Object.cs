@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 1: objects, game objects, components), written for this project.
+// Stand-in for the Unity engine (objects, game objects, components), written for this project.
 using System;
 using System.Collections;
 using System.Collections.Generic;

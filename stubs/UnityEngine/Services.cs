@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 6: time, screen, GUI, settings, application), written for this project.
+// Stand-in for the Unity engine (time, screen, GUI, settings, application), written for this project.
 using System;
 using System.Collections.Generic;
 using System.IO;

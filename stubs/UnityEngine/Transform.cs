@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 2: transforms), written for this project.
+// Stand-in for the Unity engine (transforms), written for this project.
 using System.Collections;
 using System.Collections.Generic;
 

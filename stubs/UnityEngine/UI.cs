@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part 7: UI and its events), written for this project.
+// Stand-in for the Unity engine (UI and its events), written for this project.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
