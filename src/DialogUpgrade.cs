@@ -12,7 +12,7 @@ public class DialogUpgrade : MonoBehaviour {
 	public Sprite checkOff, checkOn;
 	public Sprite[] icons;
 
-	public Image[  ] checks;
+	public Image[] checks;
 
 	int price;
 
